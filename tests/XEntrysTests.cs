@@ -11,14 +11,16 @@ namespace InvoiceAware.Tests
     public class XEntrysTests : IDisposable
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private readonly string mCard;
 
         public XEntrysTests()
         {
             Directory.CreateDirectory(mDir);
+            mCard = Path.Combine(mDir, "card.txt");
             // The host has its print module loaded before it calls the plug-in.
             typeof(Aisino.Fwkp.Print.FPPrint).Assembly.GetName();
             Environment.SetEnvironmentVariable("USER32_WINDOWS", mDir);
-            Environment.SetEnvironmentVariable("TAXCARD_FILE", Path.Combine(mDir, "card.txt"));
+            Environment.SetEnvironmentVariable("TAXCARD_FILE", mCard);
         }
 
         public void Dispose()
@@ -82,7 +84,7 @@ namespace InvoiceAware.Tests
         [Fact]
         public void TaxRateSendsEachInvoiceTypeToTheWindow()
         {
-            File.WriteAllText(Environment.GetEnvironmentVariable("TAXCARD_FILE"), "InvoiceType_SPECIAL 99999.99 0.13 0.09\nInvoiceType_Normal 10000 0.03\n");
+            File.WriteAllText(mCard, "InvoiceType_SPECIAL 99999.99 0.13 0.09\nInvoiceType_Normal 10000 0.03\n");
             string window = Path.Combine(mDir, "BackGroundTitle");
             File.WriteAllText(window, "");
             string[] lines;
@@ -95,7 +97,7 @@ namespace InvoiceAware.Tests
         {
             string[] lines;
             Assert.Equal(-1, Request("{\"action\":\"taxRate\"}", out lines));
-            File.WriteAllText(Environment.GetEnvironmentVariable("TAXCARD_FILE"), "InvoiceType_Normal 10000 0.03\n");
+            File.WriteAllText(mCard, "InvoiceType_Normal 10000 0.03\n");
             Assert.Equal(-2, Request("{\"action\":\"taxRate\"}", out lines));
         }
     }
