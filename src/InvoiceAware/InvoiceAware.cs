@@ -68,13 +68,13 @@ namespace InvoiceAware
         }
         #endregion
         #region "private:load FPPrint"
-        static Assembly mAssembleFwkpPrint = null;
+        static Assembly mAssemblyFwkpPrint = null;
         static Type mFPPrintType = null;
         static MethodInfo mFPPrintCreate = null;
         static MethodInfo mFPPrintPreview = null;
         static MethodInfo mFPPrintPrint = null;
         static MethodInfo mFPPrintCreateWithArgs = null;
-        static MethodInfo mFPPrintPrintSilient = null;
+        static MethodInfo mFPPrintPrintSilent = null;
         /// <summary>
         /// Reuses the print assembly if the host has already loaded it, otherwise loads it from the
         /// base directory. Methods are found by matching their signature text, so any change to a
@@ -82,12 +82,12 @@ namespace InvoiceAware
         /// </summary>
         static void LoadFPPrintModule()
         {
-            mAssembleFwkpPrint = GetAssemblyByName("Aisino.Fwkp.Print");
-            if (mAssembleFwkpPrint == null)
+            mAssemblyFwkpPrint = GetAssemblyByName("Aisino.Fwkp.Print");
+            if (mAssemblyFwkpPrint == null)
             {
-                mAssembleFwkpPrint = Assembly.LoadFile(PathJoin(AppDomain.CurrentDomain.BaseDirectory, "Aisino.Fwkp.Print.dll"));
+                mAssemblyFwkpPrint = Assembly.LoadFile(PathJoin(AppDomain.CurrentDomain.BaseDirectory, "Aisino.Fwkp.Print.dll"));
             }
-            mFPPrintType = mAssembleFwkpPrint.GetType("Aisino.Fwkp.Print.FPPrint");
+            mFPPrintType = mAssemblyFwkpPrint.GetType("Aisino.Fwkp.Print.FPPrint");
             foreach (MethodInfo mi in mFPPrintType.GetMethods())
             {
                 if (mi.ToString().Contains("Aisino.Fwkp.Print.IPrint Create(System.String, System.String, Int32, Boolean, System.String, Int32, Int32, Boolean)"))
@@ -99,14 +99,14 @@ namespace InvoiceAware
                 if (mi.ToString().Contains("Void Print(Boolean)"))
                     mFPPrintPrint = mi;
                 if (mi.ToString().Contains("Void Print(Boolean, Int32)"))
-                    mFPPrintPrintSilient = mi;
+                    mFPPrintPrintSilent = mi;
             }
-            LogInfo("LoadFPPrintModule:" + mAssembleFwkpPrint.FullName);
+            LogInfo("LoadFPPrintModule:" + mAssemblyFwkpPrint.FullName);
         }
 
         #endregion "private:load FPPrint"
 
-        #region "private:invoke api defination"
+        #region "private:invoke api definition"
 
         /// <summary>
         /// Reverse of the type codes used for the tax rates, turned back into display names for
@@ -145,7 +145,7 @@ namespace InvoiceAware
                 left = param["left"].ToString();
             }
             LogInfo(String.Format("{0} {1} {2} {3} {4}", type, fpdm, fphm, top, left));
-            if (type == "" || mFPPrintCreateWithArgs == null || mFPPrintPrintSilient == null)
+            if (type == "" || mFPPrintCreateWithArgs == null || mFPPrintPrintSilent == null)
             {
                 return 1;
             }
@@ -157,7 +157,7 @@ namespace InvoiceAware
                 object invokeRes = mFPPrintCreateWithArgs.Invoke(null, paramArray);
                 // Matches Print(Boolean, Int32), called on the IPrint instance returned by Create.
                 paramArray = new object[] { false, 1 };
-                mFPPrintPrintSilient.Invoke(invokeRes, paramArray);
+                mFPPrintPrintSilent.Invoke(invokeRes, paramArray);
             }
             catch (Exception e)
             {
@@ -180,7 +180,7 @@ namespace InvoiceAware
             {
                 LogInfo(inputJson);
                 InitEntryOnce("");
-                //deserilize inputJson, and call appropriate function
+                //deserialize inputJson, and call appropriate function
                 JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
                 dynamic dyObj = jsSerializer.Deserialize<dynamic>(inputJson);
 
@@ -203,7 +203,7 @@ namespace InvoiceAware
             }
         }
         #endregion // "public:invoke api list"
-        #endregion // "private:invoke api defination"
+        #endregion // "private:invoke api definition"
     }
 }
 
@@ -215,7 +215,7 @@ namespace InvoiceAware.Model
         public string action;
         public string param;
     };
-    class InvoiveNum
+    class InvoiceNum
     {
         public string fpdm;
         public string fphm;
