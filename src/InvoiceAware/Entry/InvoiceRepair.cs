@@ -13,9 +13,7 @@ namespace InvoiceAware.Entry
         /// </summary>
         public static int Do(String fpdm, String fphm)
         {
-            String param0 = fpdm;
-            String param1 = fphm;
-            Object[] args = { param0, param1 };
+            Object[] args = { fpdm, fphm };
             // The service is looked up by the full name held in mRepairMethodName, so both
             // arguments go positionally in this order: code, then number.
             ServiceFactory.InvokePubService(mRepairMethodName, args);

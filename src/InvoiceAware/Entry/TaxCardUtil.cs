@@ -61,10 +61,8 @@ namespace InvoiceAware.Entry
                 }
                 sq.Add(info);
             }
-            String msg;
-                
             JavaScriptSerializer serializer = new JavaScriptSerializer();
-            msg = serializer.Serialize(sq);
+            String msg = serializer.Serialize(sq);
             // The receiver tells this message apart from others by command 523, carried in dwData.
             if (!SendMsg(RECV_DATA_COMMAND_GET_TAXRATE, msg)) 
                 return -2;
@@ -77,24 +75,24 @@ namespace InvoiceAware.Entry
         /// </summary>
         public static bool SendMsg(int command, String msg)
         {     
-            IntPtr ptr1 = Win32.FindWindow(null, "BackGroundTitle");
-            if(ptr1 == IntPtr.Zero)
+            IntPtr hWnd = Win32.FindWindow(null, "BackGroundTitle");
+            if(hWnd == IntPtr.Zero)
             {
                 Util.DbgUtil.PrintLog("find window faild");
                 return false;
             }
             //send msg
-            byte[] sarr = System.Text.Encoding.GetEncoding("GBK").GetBytes(msg); ;
+            byte[] msgBytes = System.Text.Encoding.GetEncoding("GBK").GetBytes(msg);
             COPYDATASTRUCT cds;
                     
             cds.dwData = (IntPtr)command;//CommParam指令类型
-            cds.cbData = (uint)sarr.Length;  //传递的数据字节数组的长度
+            cds.cbData = (uint)msgBytes.Length;  //传递的数据字节数组的长度
             // SendMessage is synchronous, so the buffer may be freed right after it returns. The
             // receiver must copy the data before its handler returns.
-            IntPtr ptr_Data = Marshal.AllocHGlobal(sarr.Length);
-            Marshal.Copy(sarr, 0, ptr_Data, sarr.Length);
+            IntPtr ptr_Data = Marshal.AllocHGlobal(msgBytes.Length);
+            Marshal.Copy(msgBytes, 0, ptr_Data, msgBytes.Length);
             cds.lpData = ptr_Data;
-            Win32.SendMessage(ptr1, (int)WinMsg.WM_COPYDATA, 0, ref cds);
+            Win32.SendMessage(hWnd, (int)WinMsg.WM_COPYDATA, 0, ref cds);
             Marshal.FreeHGlobal(ptr_Data);
 
             return true;
